@@ -58,16 +58,44 @@ public class WindowsPhone8Tools
     public delegate void OnReceiveCallBack(byte[] data, int length, string senderIP, int senderPort);
     public delegate void OnSendCallBack();
 
+    private UdpClient client;
+    private OnSendCallBack sendCallBack;
+
     public void Start(int port, OnReceiveCallBack rCallBack, OnSendCallBack sCallBack)
     {
+        client = new UdpClient(port);
+        client.EnableBroadcast = true;
+        sendCallBack = sCallBack;
+        Receive(client, rCallBack);
+    }
+
+    private async void Receive(UdpClient udp, OnReceiveCallBack rCallBack)
+    {
+        try
+        {
+            while (true)
+            {
+                UdpReceiveResult result = await udp.ReceiveAsync();
+                rCallBack(result.Buffer, result.Buffer.Length, result.RemoteEndPoint.Address.ToString(), result.RemoteEndPoint.Port);
+            }
+        }
+        catch (SocketException)
+        {
+        }
+        catch (ObjectDisposedException)
+        {
+        }
     }
 
     public void Stop()
     {
+        client.Close();
     }
 
     public void Send(IPEndPoint ip, byte[] buffer, int position, int size)
     {
+        client.Send(buffer.AsSpan(position, size), ip);
+        sendCallBack();
     }
 
     public void Broadcast(int port, byte[] buffer, int position, int size)

@@ -100,5 +100,6 @@ public class WindowsPhone8Tools
 
     public void Broadcast(int port, byte[] buffer, int position, int size)
     {
+        Send(new IPEndPoint(IPAddress.Broadcast, port), buffer, position, size);
     }
 }

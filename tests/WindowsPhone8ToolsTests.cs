@@ -40,6 +40,12 @@ Check("Send", () =>
     sender.Send(new IPEndPoint(IPAddress.Loopback, 5002), new byte[] { 1, 2, 3, 4 }, 1, 2);
     return SpinWait.SpinUntil(() => got != null, 2000) && got == "0203 127.0.0.1:5001" && sends == 1;
 });
+Check("Broadcast", () =>
+{
+    got = null;
+    sender.Broadcast(5002, new byte[] { 5 }, 0, 1);
+    return SpinWait.SpinUntil(() => got != null, 2000) && got == "05 10.77.0.1:5001";
+});
 
 Console.WriteLine(passed + " passed, " + failed + " failed");
 return failed;
